@@ -478,7 +478,7 @@ public class InGameGUI : MonoBehaviour
         }
         if (GUI.Button(generic_more_game_btnR, "", generic_more_games_btn))
         {
-            Application.OpenURL(links.more_games_link);
+            Application.OpenURL(more_games_link);
         }
     }
 
