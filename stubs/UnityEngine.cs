@@ -402,9 +402,12 @@ namespace UnityEngine
         {
             frame++;
             time += frame_time * Time.timeScale;
-            foreach (var component in active_components().Where(c => started.Add(c)))
+            foreach (var component in active_components())
             {
-                call(component, "Start", null);
+                if (started.Add(component))
+                {
+                    call(component, "Start", null);
+                }
             }
             foreach (var component in active_components())
             {
