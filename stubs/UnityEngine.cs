@@ -162,11 +162,6 @@ namespace UnityEngine
             return Engine.objects.Find(o => o.active && o.tag == tag);
         }
 
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            SendMessage(methodName, null, options);
-        }
-
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
             bool received = false;
