@@ -438,6 +438,7 @@ public class InGameGUI : MonoBehaviour
 
                     if (UnityEngine.GUI.Button(final_buttonsR[1], string.Empty, rate_us_btn))
                     {
+                        PlayerPrefs.SetInt("rate_us_pressed", 1);
                         should_show_rate_us = false;
                         Application.OpenURL(links.rate_us_link);
                     }

@@ -145,8 +145,10 @@ public class InGameGUITests
         Assert.Empty(Engine.drawn);
         Assert.Equal("main_menu", Engine.level_load);
         Engine.level_load = null;
+        PlayerPrefs.SetInt("rate_us_pressed", 0);
         start("send game_is_ended true", "wait 0.3", "click rate_us_btn");
         Assert.Equal(links.rate_us_link, Engine.opened_url);
+        Assert.Equal(1, PlayerPrefs.GetInt("rate_us_pressed"));
         Assert.False(game_scene.run("click home_btn"));
         Assert.Equal("main_menu", Engine.level_load);
     }
