@@ -225,7 +225,7 @@ public class InGameGUI : MonoBehaviour
     {
         Mode = 0;
         player_health = 100;
-        UnityEngine.Screen.sleepTimeout = (int)UnityEngine.SleepTimeout.NeverSleep;
+        UnityEngine.Screen.sleepTimeout = UnityEngine.SleepTimeout.NeverSleep;
         UnityEngine.Screen.orientation = UnityEngine.ScreenOrientation.LandscapeLeft;
 
     }
