@@ -9,9 +9,9 @@ using UnityEngine.UI;
 /// </summary>
 public class InGameGUI : MonoBehaviour
 {
-    [HeaderAttribute("*************")]
-    [HeaderAttribute("InGame_Main")]
-    [HeaderAttribute("*************")]
+    [Header("*************")]
+    [Header("InGame_Main")]
+    [Header("*************")]
 
     public GUIStyle pause_btn;
 
@@ -45,9 +45,9 @@ public class InGameGUI : MonoBehaviour
 
     public Rect medic_pack_lebelR;
 
-    [HeaderAttribute("*************")]
-    [HeaderAttribute("*************")]
-    [HeaderAttribute("Pause_Screen")]
+    [Header("*************")]
+    [Header("*************")]
+    [Header("Pause_Screen")]
 
     public Texture2D black_trans_bg;
 
@@ -71,9 +71,9 @@ public class InGameGUI : MonoBehaviour
 
     public Rect pause_textR;
 
-    [HeaderAttribute("Game_End_Win")]
-    [HeaderAttribute("*************")]
-    [HeaderAttribute("*************")]
+    [Header("Game_End_Win")]
+    [Header("*************")]
+    [Header("*************")]
 
     public Texture2D game_won_bg;
 
@@ -97,9 +97,9 @@ public class InGameGUI : MonoBehaviour
 
     public Rect crosshairR;
 
-    [HeaderAttribute("*************")]
-    [HeaderAttribute("Failure_Prompt")]
-    [HeaderAttribute("*************")]
+    [Header("*************")]
+    [Header("Failure_Prompt")]
+    [Header("*************")]
 
     public GUIStyle buy_btn;
 
@@ -192,9 +192,9 @@ public class InGameGUI : MonoBehaviour
 
     public UnityEngine.GameObject loading_obj;
 
-    [HeaderAttribute("*************")]
-    [HeaderAttribute("Rate_Us")]
-    [HeaderAttribute("*************")]
+    [Header("*************")]
+    [Header("Rate_Us")]
+    [Header("*************")]
 
     public Texture2D transparent_black;
 
