@@ -140,7 +140,7 @@ public class InGameGUI : MonoBehaviour
     bool is_game_ended;
     bool game_status;
     int soldier_killed;
-    int infantry_units_killed;
+    int humvee_destroyed;
     int heli_destroyed;
 
     int total_coins;
@@ -533,14 +533,14 @@ public class InGameGUI : MonoBehaviour
     {
         soldier_killed = GameManager.soldier_killed;
 
-        infantry_units_killed = GameManager.humvee_destroyed;
+        humvee_destroyed = GameManager.humvee_destroyed;
 
         heli_destroyed = GameManager.heli_destroyed;
 
         // Random.Range with ints excludes the upper bound, so each soldier is worth 3 to 5 coins.
         // For example, 10 soldiers at 4, 2 humvees and 1 helicopter give 40 + 10 + 10 = 60.
         int rand = UnityEngine.Random.Range(3, 6);
-        total_coins = (soldier_killed * rand) + (infantry_units_killed * 5) + (heli_destroyed * 10);
+        total_coins = (soldier_killed * rand) + (humvee_destroyed * 5) + (heli_destroyed * 10);
 
         // Coins are computed on a loss too, but they are only added to the saved total and used
         // for unlocking on a win.
